@@ -104,6 +104,7 @@ namespace Server.Git
                                 {
                                     case "bool":
                                     case "int":
+                                    case "long":
                                     case "float":
                                     case "enum": column += NumericLiteral(sheets[i].type[j], kvp.Value[sheets[i].variable[j]]); break;
                                     case "string":
