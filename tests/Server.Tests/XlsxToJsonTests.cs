@@ -63,30 +63,30 @@ namespace Server.Tests
                     new object[] { "index", "name", "price", "rare", "kind", "at", "count" },
                     new object[] { "번호" },
                     new object[] { "long", "string", "float", "bool", "enum", "time", "int" },
-                    new object[] { 3, "Tom's sword", 2.5, true, 2, new DateTime(2024, 1, 2, 3, 4, 5), null },
+                    new object[] { 3, "Tom's sword", 2.5, true, 2, null, null },
                     new object[] { 8, "Shield", 10, false, 1, new DateTime(2025, 6, 7, 8, 9, 10), 4 },
                 }),
                 ("Monster", new[]
                 {
-                    new object[] { "name", "info", "note" },
+                    new object[] { "name", "info", "note", "exp" },
                     new object[] { },
-                    new object[] { "string", "json", "text" },
-                    new object[] { "Orc", "{\"hp\":100}", "green" },
+                    new object[] { "string", "json", "text", "long" },
+                    new object[] { "Orc", "{\"hp\":100}", "green", 7 },
                 }));
             Directory.CreateDirectory(Path.Combine(_folder, "sub"));
             Write("sub/skill.xlsx", ("Skill", new[] { new object[] { "index", "name" }, new object[] { }, new object[] { "long", "string" }, new object[] { 10, "Fire" } }));
 
             Assert.Equal("""
-                {"Item":{"3":{"index":3,"name":"Tom's sword","price":2.5,"rare":true,"kind":2,"at":"2024-01-02T03:04:05","count":null},"8":{"index":8,"name":"Shield","price":10,"rare":false,"kind":1,"at":"2025-06-07T08:09:10","count":4}},"Monster":{"0":{"name":"Orc","info":"{\"hp\":100}","note":"green"}},"Skill":{"10":{"index":10,"name":"Fire"}}}
+                {"Item":{"3":{"index":3,"name":"Tom's sword","price":2.5,"rare":true,"kind":2,"at":null,"count":null},"8":{"index":8,"name":"Shield","price":10,"rare":false,"kind":1,"at":"2025-06-07T08:09:10","count":4}},"Monster":{"0":{"name":"Orc","info":"{\"hp\":100}","note":"green","exp":7}},"Skill":{"10":{"index":10,"name":"Fire"}}}
                 """, Run(_folder));
             Assert.Equal(new[]
             {
                 "item: index integer, name character varying, price real, rare boolean, kind smallint, at timestamp without time zone, count integer",
-                "monster: name character varying, info character varying, note text",
+                "monster: name character varying, info character varying, note text, exp bigint",
                 "skill: index integer, name character varying",
             }, Query("SELECT table_name || ': ' || string_agg(column_name || ' ' || data_type, ', ' ORDER BY ordinal_position) FROM information_schema.columns WHERE table_schema = 'excel' GROUP BY table_name ORDER BY table_name"));
-            Assert.Equal(new[] { "(3,\"Tom's sword\",2.5,t,2,\"2024-01-02 03:04:05\",)", "(8,Shield,10,f,1,\"2025-06-07 08:09:10\",4)" }, Query("SELECT t::text FROM excel.item t ORDER BY index"));
-            Assert.Equal(new[] { "(Orc,\"{\"\"hp\"\":100}\",green)" }, Query("SELECT t::text FROM excel.monster t"));
+            Assert.Equal(new[] { "(3,\"Tom's sword\",2.5,t,2,,)", "(8,Shield,10,f,1,\"2025-06-07 08:09:10\",4)" }, Query("SELECT t::text FROM excel.item t ORDER BY index"));
+            Assert.Equal(new[] { "(Orc,\"{\"\"hp\"\":100}\",green,7)" }, Query("SELECT t::text FROM excel.monster t"));
             Assert.Equal(new[] { "(10,Fire)" }, Query("SELECT t::text FROM excel.skill t"));
 
             //엑셀이 없는 폴더는 SQL 을 건드리지 않는다.

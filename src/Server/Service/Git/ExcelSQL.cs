@@ -60,6 +60,7 @@ namespace Server.Git
                             {
                                 case "bool": temp += $"{columnName} BOOL "; break;
                                 case "int": temp += $"{columnName} INT "; break;
+                                case "long": temp += $"{columnName} BIGINT "; break;
                                 case "float": temp += $"{columnName} FLOAT4 "; break;
                                 case "json": temp += $"{columnName} VARCHAR(255) "; break;
 
@@ -111,7 +112,7 @@ namespace Server.Git
                                     case "text":
                                     case "json":
                                         column += $"'{kvp.Value[sheets[i].variable[j]]?.ToString().Replace("'", "''")}'"; break;
-                                    case "time": column += "'" + ((DateTime)kvp.Value[sheets[i].variable[j]]).ToString("yyyy-MM-dd HH:mm:ss") + "'"; break;
+                                    case "time": column += kvp.Value[sheets[i].variable[j]] == null ? "NULL" : "'" + ((DateTime)kvp.Value[sheets[i].variable[j]]).ToString("yyyy-MM-dd HH:mm:ss") + "'"; break;
                                     default: logger.Error("unknown data value " + sheets[i].type[j]); continue;
                                 }
 
