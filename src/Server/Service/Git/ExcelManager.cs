@@ -55,7 +55,7 @@ namespace Server.Git
                         {
                             element.Add(variable[j], worksheet.Cells[i, j].Value);
                         }
-                        dicViewer.Add(bIndex ? (int)worksheet.Cells[i, 0].Value : (int)(i - 3), element);
+                        dicViewer.Add(bIndex ? (int)worksheet.Cells[i, 0].Value : i - 3, element);
                     }
 
                     sheet oneSheet = new sheet(worksheet.Name, variable, type, dicViewer);
